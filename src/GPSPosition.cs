@@ -55,7 +55,6 @@ namespace Torrimex.Navsuite.Applications.Position
 			this.Font = new System.Drawing.Font("Arial", 8.25F);
 			this.Name = "GPSPosition";
 			this.Size = new System.Drawing.Size(463, 397);
-			this.Resize += new System.EventHandler(this.GPSPosition_Resize);
 			this.ResumeLayout(false);
 
 		}
@@ -128,6 +127,7 @@ namespace Torrimex.Navsuite.Applications.Position
 			// drawing.
 			_callResize = true;
 			_virgin = true;
+			this.Resize += new System.EventHandler(this.GPSPosition_Resize);
 		}
 
 		// MeasureDisplayStringWidth() provides more accurate measurements than MeasureString().
