@@ -584,8 +584,8 @@ namespace Torrimex.Navsuite.Applications.Position
 			_textFonts[2]	=	middleLeft;
 			_textFonts[3]	=	middleRight;
 			_textFonts[4]	=	bottomLeftUp;
-			_textFonts[5]	=	bottomLeftDown;
-			_textFonts[6]	=	bottomRightUp;
+			_textFonts[5]	=	bottomRightUp;
+			_textFonts[6]	=	bottomLeftDown;
 			_textFonts[7]	=	bottomRightDown;
 			// Colours and label styles also set the flag, which costs a full refit though only the
 			// drawing changes.
@@ -606,8 +606,8 @@ namespace Torrimex.Navsuite.Applications.Position
 			_textColors[2]	=	middleLeft;
 			_textColors[3]	=	middleRight;
 			_textColors[4]	=	bottomLeftUp;
-			_textColors[5]	=	bottomLeftDown;
-			_textColors[6]	=	bottomRightUp;
+			_textColors[5]	=	bottomRightUp;
+			_textColors[6]	=	bottomLeftDown;
 			_textColors[7]	=	bottomRightDown;
 			_callResize		=	true;
 

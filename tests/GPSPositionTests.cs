@@ -120,5 +120,27 @@ namespace Torrimex.Navsuite.Applications.Position.Tests
 			}
 		}
 
+		[Fact]
+		public void TextAndLabelColorsReachTheirOwnValues()
+		{
+			using(GPSPosition position = NewPosition(463, 397))
+			{
+				position.SetBottomLabels("Speed", "Course");
+				position.UpdateBottom("5.4 kn", "1.2 nm", "231°", "08");
+				position.SetTextColors(Color.Black, Color.Black, Color.Black, Color.Black,
+					Color.Red, Color.Lime, Color.Blue, Color.Magenta);
+				position.SetLabelColors(Color.Orange, Color.Orange);
+				using(Bitmap bitmap = Paint(position))
+				{
+					Assert.True(Count(bitmap, BottomUpperLeft, Color.Red) > 0);
+					Assert.True(Count(bitmap, BottomLowerLeft, Color.Lime) > 0);
+					Assert.True(Count(bitmap, BottomUpperRight, Color.Blue) > 0);
+					Assert.True(Count(bitmap, BottomLowerRight, Color.Magenta) > 0);
+					Assert.True(Count(bitmap, BottomUpperLeft, Color.Orange) > 0);
+					Assert.True(Count(bitmap, BottomUpperRight, Color.Orange) > 0);
+				}
+			}
+		}
+
 	}
 }
