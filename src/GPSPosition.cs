@@ -442,10 +442,15 @@ namespace Torrimex.Navsuite.Applications.Position
 
 				// middle line sizing
 				float middleFontsize;
-				// Only the counter starts at 7/10 of the strip height; the fonts themselves still
-				// carry the top size until the first shrink, so when the text already fits the
-				// middle values keep the top size.
+				// The middle fonts start at 7/10 of the strip height and shrink from there.
 				middleFontsize = 7 * _smallDisplayHeight / 10;
+				for(int i=2;i<4;i++)
+				{
+					_textFonts[i]  = new Font(	_textFonts[i].FontFamily,	// font family
+						middleFontsize,											// size
+						_textFonts[i].Style,										// font style
+						GraphicsUnit.Pixel);										// measure in pixel
+				}
 				while
 				(
 					(G.MeasureString(_textStrings[2],_textFonts[2]).Width > (_displayWidth / 2 - _displayMarginLeft)) ||

@@ -142,5 +142,20 @@ namespace Torrimex.Navsuite.Applications.Position.Tests
 			}
 		}
 
+		[Fact]
+		public void ShortMiddleReadoutsStayInsideTheMiddleStrip()
+		{
+			using(GPSPosition position = NewPosition(463, 397))
+			{
+				position.UpdateMiddle("3D", "OK");
+				position.SetTextColors(Color.Black, Color.Black, Color.Red, Color.Red,
+					Color.Black, Color.Black, Color.Black, Color.Black);
+				using(Bitmap bitmap = Paint(position))
+				{
+					Assert.True(Count(bitmap, MiddleLeft, Color.Red) > 0);
+					Assert.Equal(0, Count(bitmap, new Rectangle(0, 0, 463, 397), Color.Red) - Count(bitmap, new Rectangle(0, 179, 463, 39), Color.Red));
+				}
+			}
+		}
 	}
 }
