@@ -333,12 +333,12 @@ namespace Torrimex.Navsuite.Applications.Position
 			_displayHeight		= (int)(this.Height - 2 * _displayMarginTop - 2 * _displayVertDist - _smallDisplayHeight)/2;
 			_displayWidth		= _width - 2 * _displayMarginLeft;
 
+			_displayBrush = new SolidBrush(this.ForeColor);
 			// panel too thin so cancel the resize
 			if((_displayWidth <= 0) || (_displayHeight <= 0))
 			{
 				return;
 			}
-			_displayBrush = new SolidBrush(this.ForeColor);
 
 			// top font size is no more than half the height of the panel
 			// middle font size is no more than 7/10 the height of the display
@@ -349,7 +349,7 @@ namespace Torrimex.Navsuite.Applications.Position
 				// Every font restarts from half the display height so a panel that grows gets
 				// larger text again; without this reset the loops below could only ever shrink.
 				_textFonts[i]  = new Font(	_textFonts[i].FontFamily,				// font family
-					(int)(_displayHeight/2),									// size
+					Math.Max(1,_displayHeight/2),								// size
 					_textFonts[i].Style,										// font style
 					GraphicsUnit.Pixel);										// measure in pixel
 			}
@@ -360,13 +360,13 @@ namespace Torrimex.Navsuite.Applications.Position
 				float bottomFontSize;
 				bottomFontSize = _textFonts[0].Size;
 				// Shrinks by one pixel per pass until both position lines fit and one line fits in
-				// half the display. A string too wide even at tiny sizes would drive the size to
-				// zero or below, which Font rejects.
+				// half the display, but not below one pixel, as Font rejects a size of zero.
 				while
 					(
-					(G.MeasureString(_textStrings[0],_textFonts[0]).Width > (_displayWidth - 2*_displayMarginLeft)) ||
+					(bottomFontSize > 1) &&
+					((G.MeasureString(_textStrings[0],_textFonts[0]).Width > (_displayWidth - 2*_displayMarginLeft)) ||
 					(G.MeasureString(_textStrings[1],_textFonts[1]).Width > (_displayWidth - 2*_displayMarginLeft)) ||
-					(_textFonts[0].Height > (_displayHeight/2))
+					(_textFonts[0].Height > (_displayHeight/2)))
 					)
 				{
 					bottomFontSize--;			// make it smaller so it fits
@@ -412,8 +412,8 @@ namespace Torrimex.Navsuite.Applications.Position
 
 				// bottom line lower sizing
 				float bottomDownFontSize;
-				// The lower-left and lower-right bottom values share one running size, so whatever
-				// size row 6 reached is where row 7's search starts.
+				// The lower-left and lower-right bottom values each start their search at the
+				// upper bottom size.
 				bottomDownFontSize = bottomUpFontSize;
 				while
 					(
@@ -428,6 +428,7 @@ namespace Torrimex.Navsuite.Applications.Position
 				}
 
 				// bottom line lower right sizing
+				bottomDownFontSize = bottomUpFontSize;
 				while
 					(
 					(G.MeasureString(_textStrings[7],_textFonts[7]).Width > (_displayWidth / 2 - 2*_displayMarginLeft))
@@ -480,11 +481,11 @@ namespace Torrimex.Navsuite.Applications.Position
 
 				// size bottom labels
 				_labelFonts[0]  = new Font(	_labelFonts[0].FontFamily,				// font family
-					(int)(_textHeights[0]/4),									// size
+					Math.Max(1,_textHeights[0]/4),								// size
 					_labelFonts[0].Style,										// font style
 					GraphicsUnit.Pixel);										// measure in pixel
 				_labelFonts[1]  = new Font(	_labelFonts[1].FontFamily,				// font family
-					(int)(_textHeights[0]/4),									// size
+					Math.Max(1,_textHeights[0]/4),								// size
 					_labelFonts[1].Style,										// font style
 					GraphicsUnit.Pixel);										// measure in pixel
 				for(int i=0;i<2;i++)
