@@ -118,7 +118,8 @@ namespace Torrimex.Navsuite.Applications.Position.Tests
 					Assert.Equal(0, Count(bitmap, new Rectangle(239, 0, 5, 90), Color.Black));
 				}
 			}
-			// At 463x32 the displays are one pixel tall; every font still gets a size.
+			// At 463x32 the displays are one pixel tall; every font still gets a size. A new control,
+			// as once it has a window Mono hands a layout exception to Application.ThreadException.
 			using(GPSPosition position = NewPosition(463, 32))
 			{
 				Paint(position).Dispose();
