@@ -357,25 +357,25 @@ namespace Torrimex.Navsuite.Applications.Position
 			using(Graphics G = this.CreateGraphics())		// we need this to measure the strings
 			{
 				// top line sizing
-				float bottomFontSize;
-				bottomFontSize = _textFonts[0].Size;
+				float topFontSize;
+				topFontSize = _textFonts[0].Size;
 				// Shrinks by one pixel per pass until both position lines fit and one line fits in
 				// half the display, but not below one pixel, as Font rejects a size of zero.
 				while
 					(
-					(bottomFontSize > 1) &&
+					(topFontSize > 1) &&
 					((G.MeasureString(_textStrings[0],_textFonts[0]).Width > (_displayWidth - 2*_displayMarginLeft)) ||
 					(G.MeasureString(_textStrings[1],_textFonts[1]).Width > (_displayWidth - 2*_displayMarginLeft)) ||
 					(_textFonts[0].Height > (_displayHeight/2)))
 					)
 				{
-					bottomFontSize--;			// make it smaller so it fits
+					topFontSize--;			// make it smaller so it fits
 					_textFonts[0]  = new Font(_textFonts[0].FontFamily,	// top uppper
-						bottomFontSize,												// size
+						topFontSize,												// size
 						_textFonts[0].Style,										// font style
 						GraphicsUnit.Pixel);										// measure in pixel
 					_textFonts[1]  = new Font(	_textFonts[1].FontFamily,	// top lower
-						bottomFontSize,												// size
+						topFontSize,												// size
 						_textFonts[1].Style,										// font style
 						GraphicsUnit.Pixel);										// measure in pixel
 				}
@@ -383,7 +383,7 @@ namespace Torrimex.Navsuite.Applications.Position
 				for(int i=0;i<8;i++)
 				{
 					_textFonts[i]  = new Font(	_textFonts[i].FontFamily,	// font family
-						bottomFontSize,									// size
+						topFontSize,									// size
 						_textFonts[i].Style,										// font style
 						GraphicsUnit.Pixel);										// measure in pixel
 				}
