@@ -167,7 +167,7 @@ namespace Torrimex.Navsuite.Applications.Position
 					{
 						Canvas.FillRectangle(new SolidBrush(this.BackColor),x - w/2, y, w, h);
 					}
-					Canvas.DrawString(txt, font, new SolidBrush(color),(float)(x - w / 2), (float)y);
+					Canvas.DrawString(txt, font, new SolidBrush(color),x - w / 2, y);
 					rect.X = x - w / 2;
 					rect.Width = w;
 					break;
@@ -176,7 +176,7 @@ namespace Torrimex.Navsuite.Applications.Position
 					{
 						Canvas.FillRectangle(new SolidBrush(this.BackColor),x - w, y, w, h);
 					}
-					Canvas.DrawString(txt,font, new SolidBrush(color),(float)(x - w), (float)y);
+					Canvas.DrawString(txt,font, new SolidBrush(color),x - w, y);
 					rect.X = x - w;
 					rect.Width = w;
 					break;
@@ -185,7 +185,7 @@ namespace Torrimex.Navsuite.Applications.Position
 					{
 						Canvas.FillRectangle(new SolidBrush(this.BackColor),x, y, w, h);
 					}
-					Canvas.DrawString(txt,font, new SolidBrush(color),(float)(x),(float)y);
+					Canvas.DrawString(txt,font, new SolidBrush(color),x, y);
 					break;
 			}
 			return rect;
@@ -217,14 +217,14 @@ namespace Torrimex.Navsuite.Applications.Position
 			pe.Graphics.DrawString(	_textStrings[0],
 				_textFonts[0],
 				new SolidBrush(_textColors[0]),
-				(float) (_displayWidth), 
-				(float) (_displayMarginTop),
+				_displayWidth, 
+				_displayMarginTop,
 				format);
 			pe.Graphics.DrawString(	_textStrings[1],
 				_textFonts[1],
 				new SolidBrush(_textColors[1]),
-				(float) (_displayWidth),
-				(float) (_displayMarginTop + _displayHeight / 2),
+				_displayWidth,
+				_displayMarginTop + _displayHeight / 2,
 				format);
 
 			// Draw the middle display left
@@ -271,8 +271,8 @@ namespace Torrimex.Navsuite.Applications.Position
 			pe.Graphics.DrawString(	_textStrings[4],
 				_textFonts[4],
 				new SolidBrush(_textColors[4]),
-				(float) (_displayMarginLeft + _displayWidth / 2), 
-				(float) (_displayMarginTop + verticalShift + _labelHeights[0]),
+				_displayMarginLeft + _displayWidth / 2, 
+				_displayMarginTop + verticalShift + _labelHeights[0],
 				format);
 		
 
@@ -283,8 +283,8 @@ namespace Torrimex.Navsuite.Applications.Position
 			pe.Graphics.DrawString(	_textStrings[5],
 				_textFonts[5],
 				new SolidBrush(_textColors[5]),
-				(float) (_displayMarginLeft + _displayWidth), 
-				(float) (_displayMarginTop + verticalShift + _labelHeights[1]),
+				_displayMarginLeft + _displayWidth, 
+				_displayMarginTop + verticalShift + _labelHeights[1],
 				format);
 
 			// adjust verticalShift so we print everything in the right place
@@ -293,8 +293,8 @@ namespace Torrimex.Navsuite.Applications.Position
 			pe.Graphics.DrawString(	_textStrings[6],
 				_textFonts[6],
 				new SolidBrush(_textColors[6]),
-				(float) (_displayMarginLeft + _displayWidth / 2), 
-				(float) (_displayMarginTop + verticalShift +  _displayHeight / 4 - _textHeights[6] / 2 ),
+				_displayMarginLeft + _displayWidth / 2, 
+				_displayMarginTop + verticalShift +  _displayHeight / 4 - _textHeights[6] / 2,
 				format);
 
 			TextOutAlignRect(pe.Graphics,_displayMarginLeft + 3 * _displayWidth / 4 ,
@@ -330,7 +330,7 @@ namespace Torrimex.Navsuite.Applications.Position
 			// Two full-height displays share what remains after margins, gaps and the middle
 			// strip; at 463x397 with scale about 0.95: margin 9, gap 4, small height 39, so
 			// (397-18-8-39)/2 = 166.
-			_displayHeight		= (int)(this.Height - 2 * _displayMarginTop - 2 * _displayVertDist - _smallDisplayHeight)/2;
+			_displayHeight		= (this.Height - 2 * _displayMarginTop - 2 * _displayVertDist - _smallDisplayHeight)/2;
 			_displayWidth		= _width - 2 * _displayMarginLeft;
 
 			_displayBrush = new SolidBrush(this.ForeColor);
