@@ -139,11 +139,10 @@ namespace Torrimex.Navsuite.Applications.Position
 			StringFormat format = new StringFormat();
 			RectangleF rect = new RectangleF(0, 0, 1000, 1000);
 			CharacterRange[] ranges = { new CharacterRange(0, text.Length) };
-			Region[] regions = new Region[1];
-			
+
 			format.SetMeasurableCharacterRanges(ranges);
 
-			regions = graphics.MeasureCharacterRanges(text, font, rect, format);
+			Region[] regions = graphics.MeasureCharacterRanges(text, font, rect, format);
 			rect = regions[0].GetBounds(graphics);
 
 			// Adds one pixel and truncates, so partial pixels at the right edge round up.
