@@ -341,7 +341,7 @@ namespace Torrimex.Navsuite.Applications.Position
 
 			// top font size is no more than half the height of the panel
 			// middle font size is no more than 7/10 the height of the display
-			// bottom font is no more that half the height of the display
+			// bottom font is no more than half the height of the display
 
 			for(int i=0;i<8;i++)
 			{
@@ -369,7 +369,7 @@ namespace Torrimex.Navsuite.Applications.Position
 					)
 				{
 					topFontSize--;			// make it smaller so it fits
-					_textFonts[0]  = new Font(_textFonts[0].FontFamily,	// top uppper
+					_textFonts[0]  = new Font(_textFonts[0].FontFamily,	// top upper
 						topFontSize,												// size
 						_textFonts[0].Style,										// font style
 						GraphicsUnit.Pixel);										// measure in pixel
